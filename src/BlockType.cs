@@ -10,5 +10,11 @@ public enum BlockType {
 	Blue,
 	Green,
 	Yellow,
-	Purple
+	Purple,
+	NONE = None,
+	Type_1 = Red,
+	Type_2 = Blue,
+	Type_3 = Green,
+	Type_4 = Yellow,
+	Type_5 = Purple
 }

@@ -3,13 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-public enum GameOrientation {
-	Up,
-	Down,
-	Left,
-	Right
-};
-
 public class Board : MonoBehaviour {
 
 	// GAME ORIENTATION TYPE VARIABLE
