@@ -805,8 +805,6 @@ public class Board : MonoBehaviour {
 		text_LevelFeedback.text 			= GameSession.Instance.replayLevel.ToString();
 		text_LevelFeedback.fontSize 		= 280;
 		
-		UpdateLevelStats();
-		
 		GameSession.Instance.SetLevel(GameSession.Instance.replayLevel, false);
 		
 		StartCoroutine(CaptureGameOverScreenshot());
