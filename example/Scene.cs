@@ -231,8 +231,8 @@ public class Scene {
 		rating.col_Never = Hit("never", ratingObject, 0, -1, 3, 1);
 		dialog = dialogObject.AddComponent<Dialog>();
 		dialog.gObj_Dialog = dialogObject;
-		dialog.col_Yes = Hit("yes", dialogObject, -1.5f, 0, 2, 1);
-		dialog.col_No = Hit("no", dialogObject, 1.5f, 0, 2, 1);
+		dialog.col_Yes = Hit("yes", dialogObject, -1, -5.8f, 1.6f, 0.6f);
+		dialog.col_No = Hit("no", dialogObject, 1, -5.8f, 1.6f, 0.6f);
 	}
 
 	// Input, one frame at a time.
