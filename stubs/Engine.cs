@@ -232,11 +232,9 @@ namespace UnityEngine {
 		public static void DrawTexture(Rect position, Texture image) { }
 	}
 
-	public class YieldInstruction { }
+	public class WaitForEndOfFrame { }
 
-	public class WaitForEndOfFrame : YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction {
+	public class WaitForSeconds {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
