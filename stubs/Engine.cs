@@ -69,7 +69,7 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000;
 
-		public static Camera main { get { return Host.objects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>()).FirstOrDefault(); } }
+		public static Camera main { get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); } }
 
 		Vector3 half { get { return new Vector3(orthographicSize * Screen.width / Screen.height, orthographicSize, 0); } }
 
@@ -124,8 +124,7 @@ namespace UnityEngine {
 	public static class Physics2D {
 		/// <summary>With a zero direction: the enabled collider of an active object whose box holds the point.</summary>
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) {
-			var hits = Host.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider2D>());
-			return new RaycastHit2D { collider = hits.FirstOrDefault(c => c && c.enabled && c.Contains(origin)) };
+			return new RaycastHit2D { collider = Host.Active<BoxCollider2D>().FirstOrDefault(c => c && c.enabled && c.Contains(origin)) };
 		}
 	}
 

@@ -44,20 +44,20 @@ namespace UnityEngine {
 		/// <summary>One frame: pending Starts, Update, coroutines and Invokes, OnGUI, end-of-frame coroutines, destroys.</summary>
 		public static void Step() {
 			Time.frameCount++;
-			foreach (MonoBehaviour b in Live()) if (!b.started && Alive(b)) { b.started = true; Call(b, "Start"); }
-			foreach (MonoBehaviour b in Live()) if (b.started && Alive(b)) Call(b, "Update");
+			foreach (MonoBehaviour b in Active<MonoBehaviour>()) if (!b.started && Alive(b)) { b.started = true; Call(b, "Start"); }
+			foreach (MonoBehaviour b in Active<MonoBehaviour>()) if (b.started && Alive(b)) Call(b, "Update");
 			Resume(false);
 			foreach (Pending p in invokes.Where(p => p.time <= Time.time + 1e-4f).ToArray()) {
 				invokes.Remove(p);
 				if (p.owner) Call(p.owner, p.method);
 			}
-			foreach (MonoBehaviour b in Live()) if (Alive(b)) Call(b, "OnGUI");
+			foreach (MonoBehaviour b in Active<MonoBehaviour>()) if (Alive(b)) Call(b, "OnGUI");
 			Resume(true);
 			Flush();
 		}
 
 		public static void ApplicationPause(bool paused) {
-			foreach (MonoBehaviour b in Live()) if (Alive(b)) Call(b, "OnApplicationPause", paused);
+			foreach (MonoBehaviour b in Active<MonoBehaviour>()) if (Alive(b)) Call(b, "OnApplicationPause", paused);
 		}
 
 		/// <summary>Ends the scene and clears what it recorded, so that a new scene starts afresh.</summary>
@@ -75,9 +75,11 @@ namespace UnityEngine {
 			Input.Reset();
 		}
 
-		static MonoBehaviour[] Live() {
-			return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToArray();
+		// The components of this kind on active objects, in the order the objects were made.
+		internal static T[] Active<T>() {
+			return objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 		}
+
 
 		static bool Alive(MonoBehaviour b) { return b && b.enabled && b.gameObject.activeInHierarchy; }
 
