@@ -11,6 +11,9 @@ public class JobTests : Play {
 
 	string Button() { return scene.picker.button_Continue.image.color.ToString(); }
 
+	// Attempts, play time, completion attempts and completion time, as the pause screen shows them.
+	string[] Stats() { return new[] { scene.pause.text_LevelAttempts, scene.pause.text_LevelPlayTime, scene.pause.text_CompleteAttempts, scene.pause.text_CompletePlayTime }.Select(t => t.text).ToArray(); }
+
 	[Fact]
 	public void FirstLaunchShowsTheTutorial() {
 		Launch();
@@ -181,7 +184,8 @@ public class JobTests : Play {
 		scene.Tap("menu");
 		Assert.True(Shown(scene.pause));
 		Assert.Equal(20, scene.board.transform.position.x);
-		Assert.Equal(new[] { "Continue", "3", "02:05", "NA", "NA" }, new[] { scene.pause.text_Continue, scene.pause.text_LevelAttempts, scene.pause.text_LevelPlayTime, scene.pause.text_CompleteAttempts, scene.pause.text_CompletePlayTime }.Select(t => t.text));
+		Assert.Equal("Continue", scene.pause.text_Continue.text);
+		Assert.Equal(new[] { "3", "02:05", "NA", "NA" }, Stats());
 		Assert.Equal(1, scene.pause.sr_Restart.color.a);
 		Assert.False(Shown(scene.movesText));
 		scene.Click("continue");
@@ -206,7 +210,7 @@ public class JobTests : Play {
 		scene.Swipe(-1.2f, 1.2f, 5.5f);
 		scene.Swipe(-1.2f, 1.2f, 5.5f);
 		Assert.Equal("Replay Level 1", scene.pause.text_Continue.text);
-		Assert.Equal(new[] { "4", "01:40", "2", "01:05" }, new[] { scene.pause.text_LevelAttempts, scene.pause.text_LevelPlayTime, scene.pause.text_CompleteAttempts, scene.pause.text_CompletePlayTime }.Select(t => t.text));
+		Assert.Equal(new[] { "4", "01:40", "2", "01:05" }, Stats());
 		Assert.Equal(Completed, Button());
 		Assert.Equal("swipe down", Host.sounds.Last());
 		scene.Click("continue");
