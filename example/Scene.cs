@@ -313,6 +313,19 @@ public class Scene {
 		return Enumerable.Range(0, 9).Reverse().Select(r => string.Join(" ", Enumerable.Range(0, 6).Select(c => cells[c, r] == 0 ? '.' : cells[c, r]))).ToArray();
 	}
 
+	/// <summary>Each letter on the board, R B G Y P, with its first block's colour and the colour-blind symbol it shows.</summary>
+	public string Colours() {
+		Block[] blocks = board.GetComponentsInChildren<Block>();
+		var entries = new List<string>();
+		for (int t = 1; t <= 5; t++) {
+			Block b = blocks.FirstOrDefault(x => (int)x.Type == t);
+			if (b == null) continue;
+			GameObject symbol = new[] { b.gObj_b, b.gObj_l, b.gObj_o, b.gObj_x }.FirstOrDefault(g => g.activeInHierarchy);
+			entries.Add(".RBGYP"[t] + " " + b.GetComponent<SpriteRenderer>().material.color + (symbol != null ? " " + symbol.name : ""));
+		}
+		return "colours: " + string.Join(", ", entries);
+	}
+
 	public string Lit() {
 		string[] sides = { "up", "down", "left", "right" };
 		return sides.FirstOrDefault(s => colliders[s].GetComponent<SpriteRenderer>().material.color.a == 1) ?? "none";
@@ -326,6 +339,7 @@ public class Scene {
 		if (Shown("board")) {
 			s.AppendLine("level " + GameSession.Instance.currentLevel + (board.transform.position.x > 10 ? " (board aside)" : ""));
 			foreach (string row in Rows()) s.AppendLine("  " + row);
+			s.AppendLine(Colours());
 			s.AppendLine("moves " + (movesText.gameObject.activeInHierarchy ? movesText.text : "hidden") + ", bar " + movesBar.transform.localScale.x + ", lit " + Lit());
 		}
 		if (feedback.gameObject.activeInHierarchy && feedback.color.a > 0) s.AppendLine("feedback: " + feedback.text);
