@@ -306,10 +306,13 @@ public class Scene {
 
 	// What the screen shows.
 
+	/// <summary>Each block type's letter, by its number: . for None.</summary>
+	const string Letters = ".RBGYP";
+
 	/// <summary>The board's block letters, top row first: R B G Y P, and . for an empty cell.</summary>
 	public string[] Rows() {
 		var cells = new char[6, 9];
-		foreach (Block b in board.GetComponentsInChildren<Block>()) cells[(int)b.boardLocation.x, (int)b.boardLocation.y] = ".RBGYP"[(int)b.Type];
+		foreach (Block b in board.GetComponentsInChildren<Block>()) cells[(int)b.boardLocation.x, (int)b.boardLocation.y] = Letters[(int)b.Type];
 		return Enumerable.Range(0, 9).Reverse().Select(r => string.Join(" ", Enumerable.Range(0, 6).Select(c => cells[c, r] == 0 ? '.' : cells[c, r]))).ToArray();
 	}
 
@@ -321,7 +324,7 @@ public class Scene {
 			Block b = blocks.FirstOrDefault(x => (int)x.Type == t);
 			if (b == null) continue;
 			GameObject symbol = new[] { b.gObj_b, b.gObj_l, b.gObj_o, b.gObj_x }.FirstOrDefault(g => g.activeInHierarchy);
-			entries.Add(".RBGYP"[t] + " " + b.GetComponent<SpriteRenderer>().material.color + (symbol != null ? " " + symbol.name : ""));
+			entries.Add(Letters[t] + " " + b.GetComponent<SpriteRenderer>().material.color + (symbol != null ? " " + symbol.name : ""));
 		}
 		return "colours: " + string.Join(", ", entries);
 	}
