@@ -221,6 +221,11 @@ public class JobTests : Play {
 		scene.Swipe(1.2f, -1.2f, 5.5f);
 		Assert.Equal("Play Level 2", scene.pause.text_Continue.text);
 		Assert.Equal(Current, Button());
+		OnLevel(4);
+		scene.Tap("menu");
+		scene.Wait(1);
+		scene.Swipe(-1.2f, 1.2f, 5.5f);
+		Assert.Equal(3, scene.pause.selectedLevel);
 	}
 
 	[Fact]

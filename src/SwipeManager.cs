@@ -215,8 +215,7 @@ public class SwipeManager : MonoBehaviour {
         // duration gives an infinite step and lands on the first frame.
         swipePane.position = new Vector3(Mathf.Lerp(minimum, maximum, timer), swipePane.position.y, swipePane.position.z);
         FadeImages();
-        Vector3 currentPos = swipePane.position;
-        if (currentPos.x.Equals(maximum))
+        if (timer >= 1f)
         {
             timer = 0;
             snapToPage = false;
