@@ -245,6 +245,16 @@ public class JobTests : Play {
 		Assert.Equal(0.5f, scene.pause.sr_Restart.color.a);
 		scene.Tap("restart");
 		Assert.True(Shown(scene.pause));
+		OnLevel(2);
+		scene.Tap("menu");
+		scene.Tap("settings");
+		scene.Click("colour");
+		scene.Click("back");
+		scene.Swipe(-1.2f, 1.2f, 5.5f);
+		scene.Click("continue");
+		scene.Wait(10);
+		scene.Tap("menu");
+		Assert.Equal("Continue", scene.pause.text_Continue.text);
 	}
 
 	[Fact]

@@ -98,6 +98,8 @@ public class Pause : MonoBehaviour {
 
                 //Loads the current selected Level
                 gObj_TheBoard.SendMessage("ChangeLevel", SendMessageOptions.DontRequireReceiver);
+                PlayerPrefs.SetInt ("ChangesMade", 0);
+                PlayerPrefs.Save ();
                 GameSession.Instance.isPaused = false;
             }
         }
