@@ -269,11 +269,12 @@ public class Scene {
 	/// <summary>The centre of the cell in column c (0 left) and row r (0 bottom).</summary>
 	public static Vector2 Cell(int c, int r) { return new Vector2(c - 2.5f, r - 2.85f); }
 
-	/// <summary>A touch that begins at x1, moves to x2 in ten frames and ends there; then the pane snaps.</summary>
-	public void Swipe(float x1, float x2, float y) {
+	/// <summary>A touch that begins at x1, moves to x2 (and y2, if given) in ten frames and ends there; then the pane snaps.</summary>
+	public void Swipe(float x1, float x2, float y, float? y2 = null) {
+		float y2Value = y2 ?? y;
 		Frame(new Vector2(x1, y), TouchPhase.Began);
-		for (int i = 1; i <= 10; i++) Frame(new Vector2(x1 + (x2 - x1) * i / 10, y), TouchPhase.Moved);
-		Frame(new Vector2(x2, y), TouchPhase.Ended);
+		for (int i = 1; i <= 10; i++) Frame(new Vector2(x1 + (x2 - x1) * i / 10, y + (y2Value - y) * i / 10), TouchPhase.Moved);
+		Frame(new Vector2(x2, y2Value), TouchPhase.Ended);
 		Wait(1);
 	}
 

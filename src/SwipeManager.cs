@@ -355,14 +355,14 @@ public class SwipeManager : MonoBehaviour {
             // if so, does the same as touchEnded
             for (int i = 0; i < transform_SwipeImages.Length; i++)
             {
-                // A release over an image selects it. A release over nothing snaps back to the
-                // current selection.
+                // A release over an image selects it. A release over anything else snaps back to
+                // the current selection.
                 if (hit.collider.gameObject.transform == transform_SwipeImages[i].transform)
                 {
                     currentImageId = i;
-                    OnSwipeEnded();
                 }
             }
+            OnSwipeEnded();
         }
         else {
             //cancel swipe
