@@ -200,6 +200,8 @@ public class JobTests : Play {
 		OnLevel(2, ("level1attempts", 4), ("level1time", 100f), ("level1fattempts", 2), ("level1ftime", 65f));
 		scene.Tap("menu");
 		Assert.Equal(Current, Button());
+		scene.Swipe(1.2f, -1.2f, 2f);
+		Assert.Equal(2, scene.pause.selectedLevel);
 		scene.Swipe(2.6f, 2f, 5.5f, -4f);
 		Assert.Single(AndroidSocialGate.shares);
 		Assert.Equal(-2.4f, scene.picker.swipePane.position.x, 3);

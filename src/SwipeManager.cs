@@ -169,7 +169,7 @@ public class SwipeManager : MonoBehaviour {
                     }
                     OnTouchBegan(touch.position);
                 }
-                else if (touch.phase == TouchPhase.Moved)
+                else if (touch.phase == TouchPhase.Moved && startedInArea)
                 {
                     OnTouchMoved(touch.position);
                 }
