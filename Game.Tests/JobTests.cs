@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -237,8 +238,10 @@ public class JobTests : Play {
 	public void RestartRefillsTheLevelUnlessChangesArePending() {
 		OnLevel(1);
 		Taps("2,3");
+		object startTexture = typeof(Board).GetField("tex_StartLevel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.board);
 		scene.Tap("menu");
 		scene.Tap("restart");
+		Assert.False((Texture2D)startTexture);
 		Assert.False(Shown(scene.pause));
 		Assert.Equal(Level1, Board());
 		Assert.Equal("10", scene.movesText.text);

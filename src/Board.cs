@@ -837,6 +837,11 @@ public class Board : MonoBehaviour {
 		int width 							= Screen.width;
 		int height 							= Screen.height;
 		
+		// The previous start texture is destroyed so that fills and restarts do not pile up
+		// screen-sized textures.
+		if(tex_StartLevel != null) {
+			Destroy (tex_StartLevel);
+		}
 		tex_StartLevel 						= new Texture2D(width, height, TextureFormat.RGB24, false);
 		
 		tex_StartLevel.ReadPixels(new Rect(0, 0, width, height), 0, 0);
