@@ -234,7 +234,7 @@ public class SwipeManager : MonoBehaviour {
         {
             float currentPos = transform_SwipeImages[i].position.x;
 
-            if (RendererExtensions.IsVisibleFrom(sprites_SwipeImages[i].bounds, Camera.main))
+            if (RendererExtensions.IsVisibleFrom(transform_SwipeImages[i].renderer.bounds, Camera.main))
             {
                 // Alpha is 1 at x 0 and falls to 0 at the left-edge distance. With the edge at -4
                 // and the image at x 1: f 0.25, alpha 0.75, scale 0.75. Scale never goes below
