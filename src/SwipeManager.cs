@@ -346,7 +346,7 @@ public class SwipeManager : MonoBehaviour {
         signedTotalMoveDistance = 0f;
         totalMoveDistance = 0f;
 
-        Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        Vector2 touchPos = Camera.main.ScreenToWorldPoint(position);
         RaycastHit2D hit = Physics2D.Raycast(touchPos, Vector2.zero);
 
         if (hit)
