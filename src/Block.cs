@@ -159,7 +159,7 @@ public class Block : MonoBehaviour {
 
 
         // Symbols are only ever switched on here, never off. Types without a symbol, such as
-        // Type_5, show none.
+        // Purple, show none.
         if(GameSession.Instance.colourBlind)
         {
             SetupColourBlind();
@@ -170,16 +170,16 @@ public class Block : MonoBehaviour {
 	{
 		switch (blockType)
 		{
-			case BlockType.Type_1:
+			case BlockType.Red:
 				gObj_b.SetActive(true);			
 				break;
-			case BlockType.Type_2:
+			case BlockType.Blue:
 				gObj_l.SetActive(true);
 				break;
-			case BlockType.Type_3:
+			case BlockType.Green:
 				gObj_o.SetActive(true);
 				break;
-			case BlockType.Type_4:
+			case BlockType.Yellow:
 				gObj_x.SetActive(true);
 				break;
 			default:
@@ -194,19 +194,19 @@ public class Block : MonoBehaviour {
 	{
         switch (blockType)
         {
-            case BlockType.Type_1:
+            case BlockType.Red:
                 sr_this.material.color = new Color32(0, 188, 213, 255);//light blue, cyan
                 break;
-            case BlockType.Type_2:
+            case BlockType.Blue:
                 sr_this.material.color = new Color32(171, 70, 188, 255);//purple
                 break;
-            case BlockType.Type_3:
+            case BlockType.Green:
                 sr_this.material.color = new Color32(68, 224, 133, 255);//green
                 break;
-            case BlockType.Type_4:
+            case BlockType.Yellow:
                 sr_this.material.color = new Color32(217, 68, 49, 255);//deep orange
                 break;
-            case BlockType.Type_5:
+            case BlockType.Purple:
 				sr_this.material.color = new Color32(254, 193, 5, 255);//yellow
 				break;
                               
@@ -226,19 +226,19 @@ public class Block : MonoBehaviour {
         {
             switch (blockType)
             {
-                case BlockType.Type_1:
+                case BlockType.Red:
                     sr_this.material.color = new Color32(248, 187, 208, 255);
                     break;
-                case BlockType.Type_2:
+                case BlockType.Blue:
                     sr_this.material.color = new Color32(233, 30, 99, 255); 
                     break;
-                case BlockType.Type_3:
+                case BlockType.Green:
                     sr_this.material.color = new Color32(240, 98, 146, 255);
                     break;
-                case BlockType.Type_4:
+                case BlockType.Yellow:
                     sr_this.material.color = new Color32(194, 24, 91, 255);  
                     break;
-                case BlockType.Type_5:
+                case BlockType.Purple:
                     sr_this.material.color = new Color32(136, 14, 79, 255);
                     break;
             }
@@ -247,19 +247,19 @@ public class Block : MonoBehaviour {
         {
             switch (blockType)
             {
-                case BlockType.Type_1:
+                case BlockType.Red:
                     sr_this.material.color = new Color32(153,230,240,255);
                     break;
-                case BlockType.Type_2:
+                case BlockType.Blue:
                     sr_this.material.color = new Color32(103, 216, 232, 255);
                     break;
-                case BlockType.Type_3:
+                case BlockType.Green:
                     sr_this.material.color = new Color32(46, 202, 225, 255);
                     break;
-                case BlockType.Type_4:
+                case BlockType.Yellow:
                     sr_this.material.color = new Color32(0, 170, 193, 255);
                     break;
-                case BlockType.Type_5:
+                case BlockType.Purple:
                     sr_this.material.color = new Color32(0, 127, 144, 255);
                     break;
             }
@@ -268,19 +268,19 @@ public class Block : MonoBehaviour {
         {
             switch (blockType)
             {
-                case BlockType.Type_1:
+                case BlockType.Red:
                     sr_this.material.color = new Color32(225, 190, 231, 255);
                     break;
-                case BlockType.Type_2:
+                case BlockType.Blue:
                     sr_this.material.color = new Color32(156, 39, 176, 255);
                     break;
-                case BlockType.Type_3:
+                case BlockType.Green:
                     sr_this.material.color = new Color32(186, 104, 200, 255);
                     break;
-                case BlockType.Type_4:
+                case BlockType.Yellow:
                     sr_this.material.color = new Color32(123, 31, 162, 255);
                     break;
-                case BlockType.Type_5:
+                case BlockType.Purple:
                     sr_this.material.color = new Color32(74, 20, 140, 255);
                     break;
             }
@@ -289,19 +289,19 @@ public class Block : MonoBehaviour {
         {
             switch (blockType)
             {
-                case BlockType.Type_1:
+                case BlockType.Red:
                     sr_this.material.color = new Color32(254,223,178,255);
                     break;
-                case BlockType.Type_2:
+                case BlockType.Blue:
                     sr_this.material.color = new Color32(255,183,77,255);
                     break;
-                case BlockType.Type_3:
+                case BlockType.Green:
                     sr_this.material.color = new Color32(255,152,0,255);
                     break;
-                case BlockType.Type_4:
+                case BlockType.Yellow:
                     sr_this.material.color = new Color32(245,124,0,255);
                     break;
-                case BlockType.Type_5:
+                case BlockType.Purple:
                     sr_this.material.color = new Color32(230,81,0,255);
                     break;
 
@@ -312,19 +312,19 @@ public class Block : MonoBehaviour {
 
             switch (blockType)
             {
-                case BlockType.Type_1:
+                case BlockType.Red:
                     sr_this.material.color = new Color32(208, 217, 255, 255);
                     break;
-                case BlockType.Type_2:
+                case BlockType.Blue:
                     sr_this.material.color = new Color32(86, 119, 252, 255);
                     break;
-                case BlockType.Type_3:
+                case BlockType.Green:
                     sr_this.material.color = new Color32(145, 167, 255, 255);
                     break;
-                case BlockType.Type_4:
+                case BlockType.Yellow:
                     sr_this.material.color = new Color32(69, 94, 222, 255);
                     break;
-                case BlockType.Type_5:
+                case BlockType.Purple:
                     sr_this.material.color = new Color32(42, 53, 177, 255);
                     break;
 

@@ -10,11 +10,5 @@ public enum BlockType {
 	Blue,
 	Green,
 	Yellow,
-	Purple,
-	NONE = None,
-	Type_1 = Red,
-	Type_2 = Blue,
-	Type_3 = Green,
-	Type_4 = Yellow,
-	Type_5 = Purple
+	Purple
 }

@@ -1200,7 +1200,7 @@ public class Board : MonoBehaviour {
 				BlockType _blockColour			= block.Type;
 				
 				// CHECK IF THIS IS A CLUSTER
-				if(listForClusters.Count >= 3 && _blockColour != BlockType.NONE && (int) _blockColour <= 5) {
+				if(listForClusters.Count >= 3 && _blockColour != BlockType.None && (int) _blockColour <= 5) {
 					
 					// COLLECT SINGLES FOR BOARD CREATION
 					if(singleBlocks != null) {
