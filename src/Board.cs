@@ -80,7 +80,7 @@ public class Board : MonoBehaviour {
 	private Rect				 rect_TheBoard;
 
 	// 2D VECTORS
-	private Vector2[,]		blockPostions;
+	private Vector2[,]		blockPositions;
 
 	// TRANSFORM
 	private Transform		tran_Blocks;
@@ -108,7 +108,7 @@ public class Board : MonoBehaviour {
 		blockScale 									= blockSize / blockPrefab.renderer.bounds.size.x;
 
 		// SETUP ARRAYS
-		blockPostions								= new Vector2[COL_COUNT, ROW_COUNT];
+		blockPositions								= new Vector2[COL_COUNT, ROW_COUNT];
 
 		// ENABLE BACK BUTTON ON LEVELS
 		if(GameSession.Instance.currentLevel == 0) {
@@ -180,10 +180,10 @@ public class Board : MonoBehaviour {
 		}
 	}
 
-	// CREATE THE BOARD PPROCGRAMMATICALLY
+	// CREATE THE BOARD PROGRAMMATICALLY
 	void CreateBoard() {
 		
-		// CALCULATE BOARD POSTIONS BASED ON ORIENTATION
+		// CALCULATE BOARD POSITIONS BASED ON ORIENTATION
 		for (int x = 0; x < COL_COUNT; ++x) {
 			for (int y = 0; y < ROW_COUNT; ++y) {
 				
@@ -192,7 +192,7 @@ public class Board : MonoBehaviour {
 				// height / 9 but the offset uses blockSize.
 				Vector2 boardPosition			= new Vector2((rect_TheBoard.width / COL_COUNT) * x + rect_TheBoard.x + (blockSize / 2),
 				                    			            (rect_TheBoard.height / ROW_COUNT) * y + rect_TheBoard.y + (blockSize / 2));
-				blockPostions[x,y]				= boardPosition;
+				blockPositions[x,y]				= boardPosition;
 				
 				// INSTANTIATE BLOCK OBJECT
 				Transform block					= (Transform) Instantiate(blockPrefab);
@@ -511,7 +511,7 @@ public class Board : MonoBehaviour {
 			for (int x = 0; x < COL_COUNT; ++x) {
 				for (int y = 0; y < ROW_COUNT-1; ++y) {
 		
-					// IF BLOCK IS NULL - ELIMANTED IN MATCH ATTEMPT
+					// IF BLOCK IS NULL - ELIMINATED IN MATCH ATTEMPT
 					if(boardBlocks[x,y] == null) {
 						Block _block;
 						int _offset			= 1;
@@ -529,7 +529,7 @@ public class Board : MonoBehaviour {
 								_block.SetBoardLocation(x,y);
 								
 								// MOVE TO POSITION
-								_block.MoveToPosition(blockPostions[x,y]);
+								_block.MoveToPosition(blockPositions[x,y]);
 								
 								// SET IN NEW POSITION
 								boardBlocks[x,y]			= _block;
@@ -555,7 +555,7 @@ public class Board : MonoBehaviour {
 			for (int x = 0; x < COL_COUNT; ++x) {
 				for (int y = ROW_COUNT-1; y > 0; --y) {
 					
-					// IF BLOCK IS NULL - ELIMANTED IN MATCH ATTEMPT
+					// IF BLOCK IS NULL - ELIMINATED IN MATCH ATTEMPT
 					if(boardBlocks[x,y] == null) {
 						Block _block;
 						int _offset			= 1;
@@ -573,7 +573,7 @@ public class Board : MonoBehaviour {
 								_block.SetBoardLocation(x,y);
 								
 								// MOVE TO POSITION
-								_block.MoveToPosition(blockPostions[x,y]);
+								_block.MoveToPosition(blockPositions[x,y]);
 								
 								// SET IN NEW POSITION
 								boardBlocks[x,y]				= _block;
@@ -596,7 +596,7 @@ public class Board : MonoBehaviour {
 			for (int y = 0; y < ROW_COUNT; ++y) {
 				for (int x = 0; x < COL_COUNT-1; ++x) {
 					
-					// IF BLOCK IS NULL - ELIMANTED IN MATCH ATTEMPT
+					// IF BLOCK IS NULL - ELIMINATED IN MATCH ATTEMPT
 					if(boardBlocks[x,y] == null) {
 						Block _block;
 						int _offset			= 1;
@@ -614,7 +614,7 @@ public class Board : MonoBehaviour {
 								_block.SetBoardLocation(x,y);
 								
 								// MOVE TO POSITION
-								_block.MoveToPosition(blockPostions[x,y]);
+								_block.MoveToPosition(blockPositions[x,y]);
 								
 								// SET IN NEW POSITION
 								boardBlocks[x,y]				= _block;
@@ -637,7 +637,7 @@ public class Board : MonoBehaviour {
 			for (int y = 0; y < ROW_COUNT; ++y) {
 				for (int x = COL_COUNT-1; x > 0; --x) {
 					
-					// IF BLOCK IS NULL - ELIMANTED IN MATCH ATTEMPT
+					// IF BLOCK IS NULL - ELIMINATED IN MATCH ATTEMPT
 					if(boardBlocks[x,y] == null) {
 						Block _block;
 						int _offset			= 1;
@@ -655,7 +655,7 @@ public class Board : MonoBehaviour {
 								_block.SetBoardLocation(x,y);
 								
 								// MOVE TO POSITION
-								_block.MoveToPosition(blockPostions[x,y]);
+								_block.MoveToPosition(blockPositions[x,y]);
 								
 								// SET IN NEW POSITION
 								boardBlocks[x,y]				= _block;
@@ -1002,7 +1002,7 @@ public class Board : MonoBehaviour {
 					tmpBlock.SetBoardLocation(_x,y);
 					
 					// MOVE TO POSITION
-					tmpBlock.MoveToPosition(blockPostions[_x,y]);
+					tmpBlock.MoveToPosition(blockPositions[_x,y]);
 					
 					// SET IN NEW POSITION
 					boardBlocks[_x,y] 									= tmpBlock;
@@ -1025,7 +1025,7 @@ public class Board : MonoBehaviour {
 					tmpBlock.SetBoardLocation(_x,y);
 					
 					// MOVE TO POSITION
-					tmpBlock.MoveToPosition(blockPostions[_x,y]);
+					tmpBlock.MoveToPosition(blockPositions[_x,y]);
 					
 					// SET IN NEW POSITION
 					boardBlocks[_x,y] 									= tmpBlock;
@@ -1048,7 +1048,7 @@ public class Board : MonoBehaviour {
 					tmpBlock.SetBoardLocation(x,_y);
 					
 					// MOVE TO POSITION
-					tmpBlock.MoveToPosition(blockPostions[x,_y]);
+					tmpBlock.MoveToPosition(blockPositions[x,_y]);
 					
 					// SET IN NEW POSITION
 					boardBlocks[x,_y] 									= tmpBlock;
@@ -1071,7 +1071,7 @@ public class Board : MonoBehaviour {
 					tmpBlock.SetBoardLocation(x,_y);
 					
 					// MOVE TO POSITION
-					tmpBlock.MoveToPosition(blockPostions[x,_y]);
+					tmpBlock.MoveToPosition(blockPositions[x,_y]);
 					
 					// SET IN NEW POSITION
 					boardBlocks[x,_y] 									= tmpBlock;
