@@ -388,7 +388,7 @@ public class Board : MonoBehaviour {
 			// The shake restart is armed only after blocksLeft has dropped below 54 (6 x 9), which
 			// first happens in CheckGameOver after a clearing move. A shake on an untouched board
 			// is ignored, and shakeDetected stops a second restart until the next fill.
-			if (deltaAcceleration.sqrMagnitude >= shakeDetectionThreshold && !shakeDetected && blocksLeft < 54) {
+			if (deltaAcceleration.sqrMagnitude >= shakeDetectionThreshold && !shakeDetected && blocksLeft < ROW_COUNT * COL_COUNT) {
 				shakeDetected				= true;
 				RestartLevel();
 			}
@@ -974,9 +974,6 @@ public class Board : MonoBehaviour {
 		int _x													= (int) block.boardLocation.x;
 		int _y													= (int) block.boardLocation.y;
 		
-		int _oppoX												= 0;
-		int _oppoY												= 0;
-		
 		// NULL THE BLOCK IT WAS IN
 		boardBlocks[_x,_y] 										= null;
 		
@@ -1126,7 +1123,7 @@ public class Board : MonoBehaviour {
 				
 				// IF THE BLOCKS ARE THE SAME TYPE - RECURSIVELY CALL AND ADD TO THE LIST
 				if(nextBlock.Type == block.Type) {
-					GetNeighbouringBlocksOfSameColour(boardBlocks[(int) neighbours[i].x,(int) neighbours[i].y], result);
+					GetNeighbouringBlocksOfSameColour(nextBlock, result);
 				}
 			}
 		}
@@ -1200,7 +1197,7 @@ public class Board : MonoBehaviour {
 				BlockType _blockColour			= block.Type;
 				
 				// CHECK IF THIS IS A CLUSTER
-				if(listForClusters.Count >= 3 && _blockColour != BlockType.None && (int) _blockColour <= 5) {
+				if(listForClusters.Count >= 3 && _blockColour != BlockType.None && _blockColour <= BlockType.Purple) {
 					
 					// COLLECT SINGLES FOR BOARD CREATION
 					if(singleBlocks != null) {
