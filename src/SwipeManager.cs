@@ -34,7 +34,7 @@ public class SwipeManager : MonoBehaviour {
     private float duration = 1f;
     private float scaleMax = 1f, scaleMin = 0.5f;
     private bool buttonsToggled = true;
-    private float v2_posTop, v2_posBottom;
+    private float swipePosTopY, swipePosBottomY;
     private float totalMoveDistance = 0f;
     /// <summary>
     /// Zero-based image index; levels are one-based. Level 3 is image 2, and selectedLevel is index
@@ -79,8 +79,8 @@ public class SwipeManager : MonoBehaviour {
         // Placement uses swipeImageOffset and fading uses swipeImageCenter, so both must be set
         // before this call.
         SetUpSwipeImages();
-        v2_posTop = gObj_swipePosTop.transform.position.y;
-        v2_posBottom = gObj_swipePosBottom.transform.position.y;
+        swipePosTopY = gObj_swipePosTop.transform.position.y;
+        swipePosBottomY = gObj_swipePosBottom.transform.position.y;
     }
 
     /// <summary>
@@ -160,7 +160,7 @@ public class SwipeManager : MonoBehaviour {
                 if (touch.phase == TouchPhase.Began)
                 {
                     Vector2 touchPos = Camera.main.ScreenToWorldPoint(touch.position);
-                    if (touchPos.y < v2_posTop && touchPos.y > v2_posBottom)
+                    if (touchPos.y < swipePosTopY && touchPos.y > swipePosBottomY)
                     {
                         startedInArea = true;
                     }
@@ -190,12 +190,10 @@ public class SwipeManager : MonoBehaviour {
 
         for (int i = 0; i < imageCount; i++)
         {
-            Transform spriteInstance = sourcePrefab;
-
             // Image i starts at x = i × offset, e.g. image 3 at 7.2 with spacing 2.4. Setting the
             // parent afterwards keeps that world position.
-            transform_SwipeImages[i] = Instantiate(spriteInstance, new Vector3(swipeImageOffset * i, 5.5f, -0.1f), Quaternion.identity) as Transform;
-            transform_SwipeImages[i].transform.parent = swipePane;
+            transform_SwipeImages[i] = Instantiate(sourcePrefab, new Vector3(swipeImageOffset * i, 5.5f, -0.1f), Quaternion.identity) as Transform;
+            transform_SwipeImages[i].parent = swipePane;
 
             var spriteRenderer = transform_SwipeImages[i].gameObject.GetComponent<SpriteRenderer>();
             spriteRenderer.sprite = sprites_SwipeImages[i];
@@ -224,22 +222,18 @@ public class SwipeManager : MonoBehaviour {
 
     private void FadeImages()
     {
-        float visibleOffset = swipeImageOffset;
-
-        float dist = swipeImageCenter - swipeImageOffset;
-
         // Scale and fade images based on their position from center
 
         for (int i = 0; i < transform_SwipeImages.Length; i++)
         {
-            float currentPos = transform_SwipeImages[i].position.x;
+            float imageX = transform_SwipeImages[i].position.x;
 
             if (RendererExtensions.IsVisibleFrom(transform_SwipeImages[i].renderer.bounds, Camera.main))
             {
                 // Alpha is 1 at x 0 and falls to 0 at the left-edge distance. With the edge at -4
                 // and the image at x 1: f 0.25, alpha 0.75, scale 0.75. Scale never goes below
                 // 0.5.
-                float f = Mathf.Abs((currentPos) / swipeImageCenter);// Using full dimensions of screen
+                float f = Mathf.Abs(imageX / swipeImageCenter);// Using full dimensions of screen
                 float alpha = 1f - f;
             
                 // used for scaling
@@ -357,7 +351,7 @@ public class SwipeManager : MonoBehaviour {
             {
                 // A release over an image selects it. A release over anything else snaps back to
                 // the current selection.
-                if (hit.collider.gameObject.transform == transform_SwipeImages[i].transform)
+                if (hit.collider.gameObject.transform == transform_SwipeImages[i])
                 {
                     currentImageId = i;
                 }
@@ -392,7 +386,7 @@ public class SwipeManager : MonoBehaviour {
             audio.Play();
         }
         minimum = swipePane.position.x;
-        maximum = -transform_SwipeImages[currentImageId].transform.localPosition.x;
+        maximum = -transform_SwipeImages[currentImageId].localPosition.x;
 
         // Snap back to closest screen = quickest move - less distance = faster snap
         float f = System.Math.Abs(maximum - minimum);
