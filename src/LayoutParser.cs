@@ -14,24 +14,24 @@ public static class LayoutParser
 	private static string m_puzzleLocalPath = "Data/puzzles";
 
 	/// <summary>
-	/// Parses all levels contained within the specified levelXmlString.
+	/// Parses all levels contained within the level XML resource at the specified resourcePath.
 	/// </summary>
-	/// <param name="levelXmlString">The level XML string.</param>
-	public static PuzzlePack ParseAllPuzzles(string levelXmlString)
+	/// <param name="resourcePath">The path of the level XML inside of resources.</param>
+	public static PuzzlePack ParseAllPuzzles(string resourcePath)
 	{
 		//Attempt to parse the given level string, on success, will return a new puzzle level,
 		//For all previous exceptions, will return null.
 		try
 		{
-			TextAsset m_puzzleData = (TextAsset)Resources.Load(levelXmlString, typeof(TextAsset));
-			if (m_puzzleData == null)
+			TextAsset puzzleData = (TextAsset)Resources.Load(resourcePath, typeof(TextAsset));
+			if (puzzleData == null)
 			{
 				return null;
 			}
-			List<Puzzle> levels = ParsePuzzleLevels(m_puzzleData.text);
-			PuzzlePack puzzle = new PuzzlePack();
-			puzzle.AddLevel(levels);
-			return puzzle;
+			List<Puzzle> levels = ParsePuzzleLevels(puzzleData.text);
+			PuzzlePack pack = new PuzzlePack();
+			pack.AddLevel(levels);
+			return pack;
 		}
 		catch(Exception e) 
 		{
@@ -51,9 +51,9 @@ public static class LayoutParser
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.LoadXml(levelXmlString);
 
-		XmlNodeList levelNodeList1 = xmlDoc.GetElementsByTagName("puzzle");
+		XmlNodeList levelNodeList = xmlDoc.GetElementsByTagName("puzzle");
 		
-		foreach(XmlNode levelNode in levelNodeList1)
+		foreach(XmlNode levelNode in levelNodeList)
 		{            
 			// A puzzle that fails to parse is logged and skipped, so every later puzzle moves down
 			// one index.
