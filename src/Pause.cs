@@ -48,10 +48,10 @@ public class Pause : MonoBehaviour {
 	
 	void Awake()
 	{
-		restartButtonScaleNormal = (Vector2)col_Restart.gameObject.transform.localScale;
+		restartButtonScaleNormal = col_Restart.gameObject.transform.localScale;
 		// The x scale shrinks far less than y, so the press is seen mostly as a vertical squash.
 		restartButtonScalePressed = new Vector2(restartButtonScaleNormal.x - 0.0003f, restartButtonScaleNormal.y - 0.3f);
-        shareButtonNormal = (Vector2)col_Share.gameObject.transform.localScale;
+        shareButtonNormal = col_Share.gameObject.transform.localScale;
 	}
 
 	void OnEnable()
