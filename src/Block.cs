@@ -51,7 +51,7 @@ public class Block : MonoBehaviour {
 	#endregion
 
 
-	#region Starup ,2 , Primary updates
+	#region Startup, Primary updates
 	void Start() 
 	{
         sr_this = this.GetComponent<SpriteRenderer>();
@@ -85,8 +85,8 @@ public class Block : MonoBehaviour {
 		boardLocation.y = y;
 		// The target is stored too, so a slide still running toward an older target heads here
 		// instead.
-		blockPosition =  new Vector2(newPos.x, newPos.y);        
-		transform.position = new Vector2(blockPosition.x, blockPosition.y);
+		blockPosition = newPos;
+		transform.position = blockPosition;
 
 		SetBlockState(BlockState.Destroyed);
 
