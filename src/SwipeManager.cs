@@ -349,19 +349,15 @@ public class SwipeManager : MonoBehaviour {
             // if so, does the same as touchEnded
             for (int i = 0; i < transform_SwipeImages.Length; i++)
             {
-                // A release over an image selects it. A release over anything else snaps back to
-                // the current selection.
+                // A release over an image selects it. A release over anything else, or over
+                // nothing, cancels the swipe and snaps back to the current selection.
                 if (hit.collider.gameObject.transform == transform_SwipeImages[i])
                 {
                     currentImageId = i;
                 }
             }
-            OnSwipeEnded();
         }
-        else {
-            //cancel swipe
-            OnSwipeEnded();
-        }
+        OnSwipeEnded();
 
         // Colliders are re-enabled on every release, tap or drag.
         ToggleButtonColliders(true);
